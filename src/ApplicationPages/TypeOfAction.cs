@@ -1,0 +1,9 @@
+namespace melmeno.SharePoint.Solutions.FeatureBlocker.ApplicationPages
+{
+    public enum TypeOfAction
+    {
+        Disable,
+        Hide,
+        DisableWithLinkToAppPage
+    }
+}
