@@ -87,6 +87,7 @@ namespace melmeno.SharePoint.Solutions.FeatureBlocker
                                 case TypeOfAction.DisableWithLinkToAppPage:
                                     {
                                         int endOfActionLinkPosition = htmlOutput.IndexOf("id=", featurePosition);
+                                        if (startOfActionLinkPosition == -1 || endOfActionLinkPosition < startOfActionLinkPosition) break;
                                         string oldAction = htmlOutput.Substring(startOfActionLinkPosition, endOfActionLinkPosition - startOfActionLinkPosition);
                                         string newAction = "onClick=\"parent.location='" + actionUrl + featureId + "'\"";
                                         htmlOutput = htmlOutput.Replace(oldAction, newAction);
@@ -94,12 +95,12 @@ namespace melmeno.SharePoint.Solutions.FeatureBlocker
                                     }
                                 case TypeOfAction.Disable:
                                     {
-                                        htmlOutput = htmlOutput.Insert(startOfActionLinkPosition - 1, " Disabled='true' ");
+                                        if (startOfActionLinkPosition != -1) htmlOutput = htmlOutput.Insert(startOfActionLinkPosition - 1, " Disabled='true' ");
                                         break;
                                     }
                                 case TypeOfAction.Hide:
                                     {
-                                        htmlOutput = htmlOutput.Insert(htmlOutput.Length - 1, "<script>document.getElementById('" + featureIdText + "').parentNode.parentNode.style.display = 'none';</script>");
+                                        htmlOutput = htmlOutput.Insert(htmlOutput.Length, "<script>document.getElementById('" + featureIdText + "').parentNode.parentNode.style.display = 'none';</script>");
                                         break;
                                     }
                             }
