@@ -13,7 +13,7 @@ namespace melmeno.SharePoint.Solutions.FeatureBlocker
 {
     public class FeatureBlockerAdapter : ControlAdapter
     {
-        private System.Collections.Generic.List<string> featureCollection;
+        private List<string> featureCollection;
         private TypeOfAction typeOfAction;
         private string actionUrl;
         private bool excludeFarmAdmin;
@@ -100,7 +100,7 @@ namespace melmeno.SharePoint.Solutions.FeatureBlocker
                                     }
                                 case TypeOfAction.Hide:
                                     {
-                                        htmlOutput = htmlOutput.Insert(htmlOutput.Length, "<script>document.getElementById('" + featureIdText + "').parentNode.parentNode.style.display = 'none';</script>");
+                                        htmlOutput += "<script>document.getElementById('" + featureIdText + "').parentNode.parentNode.style.display = 'none';</script>";
                                         break;
                                     }
                             }
